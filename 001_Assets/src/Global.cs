@@ -8,6 +8,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
 public class Global {
+	public enum ELangType { KR, EN }
+
 	public const string mUrlBaseKr = "";
 
 	public static Texture2D mBgImage = null;

@@ -1,0 +1,44 @@
+// Stand-in of the AdMob plug-in (GoogleMobileAds.Api): no ads are served; a load succeeds at once,
+// and showing and hiding are printed with the ad's kind and position.
+using UnityEngine;
+
+namespace GoogleMobileAds.Api {
+	public enum AdPosition { Top, Bottom }
+
+	public class AdSize {
+		public static readonly AdSize Banner = new AdSize();
+	}
+
+	public class AdRequest {
+		public class Builder {
+			public AdRequest Build() { return new AdRequest(); }
+		}
+	}
+
+	public class BannerView {
+		string adUnitId;
+		AdPosition position;
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) {
+			this.adUnitId = adUnitId;
+			this.position = position;
+		}
+		public void LoadAd(AdRequest request) { Show(); }
+		public void Show() { Debug.Log("Ad banner shown " + position); }
+		public void Hide() { Debug.Log("Ad banner hidden " + position); }
+		public void Destroy() { }
+	}
+
+	public class InterstitialAd {
+		string adUnitId;
+		bool loaded;
+		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+		public void LoadAd(AdRequest request) { loaded = true; }
+		public bool IsLoaded() { return loaded; }
+		public void Show() {
+			if (!loaded) return;
+			loaded = false;
+			Debug.Log("Ad interstitial shown");
+		}
+		public void Destroy() { loaded = false; }
+	}
+}

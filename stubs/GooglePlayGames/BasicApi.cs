@@ -1,0 +1,28 @@
+// Stand-in of the Google Play Games plug-in: the client interface and the editor's dummy client.
+using System;
+using UnityEngine;
+
+namespace GooglePlayGames.BasicApi {
+	public interface IPlayGamesClient {
+		void Authenticate(Action<bool> callback, bool silent);
+		bool IsAuthenticated();
+		void SignOut();
+		void SubmitScore(string leaderboardId, long score, Action<bool> callback);
+		void UnlockAchievement(string achievementId, double progress, Action<bool> callback);
+		void ShowAchievementsUI();
+		void ShowLeaderboardUI();
+	}
+
+	public class DummyClient : IPlayGamesClient {
+		public void Authenticate(Action<bool> callback, bool silent) {
+			Debug.Log("DummyClient: Authenticate");
+			if (callback != null) callback(false);
+		}
+		public bool IsAuthenticated() { return false; }
+		public void SignOut() { }
+		public void SubmitScore(string leaderboardId, long score, Action<bool> callback) { if (callback != null) callback(false); }
+		public void UnlockAchievement(string achievementId, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+		public void ShowAchievementsUI() { }
+		public void ShowLeaderboardUI() { }
+	}
+}
