@@ -10,6 +10,7 @@ public static partial class Scenes {
 		Host.builders["MusicSelect"] = MusicSelect;
 		Host.builders["Help"] = Help;
 		Host.builders["Clear"] = Clear;
+		RegisterPlay();
 	}
 
 	#region placeholders
@@ -197,6 +198,7 @@ public static partial class Scenes {
 
 		var gpbox = Go("googlePlayBox").AddComponent<googlePlayBox>();
 		Base(gpbox);
+		GooglePlayBox(gpbox);
 		m.gpbox = gpbox;
 
 		Go("IapDelegate").AddComponent<IapDelegate>();
@@ -219,7 +221,7 @@ public static partial class Scenes {
 		GameObject modeBtns = Go("ModeBtns", new Vector3(0, -0.6f, 1.6f), cam.transform);
 		modeBtns.AddComponent<ModeBtns>();
 		for (int i = 0; i < 3; i++) {
-			GameObject b = Mesh("ModeBtn" + (i + 4), new Vector3(0.3f, 0.75f - 0.3f * i, 0), new Vector3(0.25f, 0.25f, 0.05f), modeBtns.transform);
+			GameObject b = Mesh("ModeBtn" + (i + 4), new Vector3(0.42f, 0.75f - 0.3f * i, 0), new Vector3(0.25f, 0.25f, 0.05f), modeBtns.transform);
 			b.AddComponent<BoxCollider>();
 			var btn = b.AddComponent<ModeBtn>();
 			btn.mLane = i + 4;
@@ -227,9 +229,9 @@ public static partial class Scenes {
 			btn.cameraToUse = cam;
 		}
 
-		GameObject pivot = Go("HomePivot", new Vector3(0, 0, 1.6f), cam.transform);
+		GameObject pivot = Go("HomePivot", new Vector3(0, 0, 4.6f), cam.transform);
 		pivot.AddComponent<HomePivot>().cameraToUse = cam;
-		GameObject home = Mesh("HomeBtn", Vector3.zero, new Vector3(0.25f, 0.25f, 0.05f), pivot.transform);
+		GameObject home = Mesh("HomeBtn", Vector3.zero, new Vector3(0.53f, 0.53f, 0.05f), pivot.transform);
 		home.AddComponent<BoxCollider>();
 		var homeBtn = home.AddComponent<HomeBtn>();
 		homeBtn.texs = Texs("HomeBtn.texs", 2);

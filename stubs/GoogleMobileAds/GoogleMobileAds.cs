@@ -1,5 +1,5 @@
 // Stand-in of the AdMob plug-in (GoogleMobileAds.Api): no ads are served; a load succeeds at once,
-// and showing and hiding are printed with the ad's kind and position.
+// and loading, showing and hiding are printed with the ad's kind and position.
 using UnityEngine;
 
 namespace GoogleMobileAds.Api {
@@ -32,7 +32,10 @@ namespace GoogleMobileAds.Api {
 		string adUnitId;
 		bool loaded;
 		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
-		public void LoadAd(AdRequest request) { loaded = true; }
+		public void LoadAd(AdRequest request) {
+			loaded = true;
+			Debug.Log("Ad interstitial loaded");
+		}
 		public bool IsLoaded() { return loaded; }
 		public void Show() {
 			if (!loaded) return;

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.dll): immediate-mode GUI. Nothing is drawn: every call of the frame is kept
-// for `show`, and a touch that ends inside a button or toggle clicks it once.
+// for `show`, and a touch that began on a button or toggle and ends inside it clicks it once.
 using System;
 using System.Collections.Generic;
 
@@ -78,8 +78,9 @@ namespace UnityEngine {
 		static GUISkin mSkin;
 		static List<Vector2> offsets = new List<Vector2>();
 		static List<Rect> clips = new List<Rect>();
-		static Vector2? click;
-		static MonoBehaviour script;
+		static Vector2? click, press;
+		static MonoBehaviour script, hotScript;
+		static int control, hotControl;
 
 		public static bool enabled = true;
 		public static int depth;
@@ -87,17 +88,20 @@ namespace UnityEngine {
 
 		internal static void BeginFrame() {
 			calls.Clear();
-			click = null;
+			click = press = null;
 			foreach (Touch t in Host.touches) {
-				if (t.phase == TouchPhase.Ended) {
-					click = new Vector2(t.position.x, Screen.height - t.position.y);
-					break;
+				var p = new Vector2(t.position.x, Screen.height - t.position.y);
+				if (t.phase == TouchPhase.Began && press == null) {
+					press = p;
+					hotScript = null;
 				}
+				if (t.phase == TouchPhase.Ended && click == null) click = p;
 			}
 		}
 
 		internal static void BeginScript(MonoBehaviour mb) {
 			script = mb;
+			control = 0;
 			enabled = true;
 			depth = mb.guiDepth;
 			mSkin = null;
@@ -119,11 +123,22 @@ namespace UnityEngine {
 			return c;
 		}
 
+		static bool Inside(Call c, Vector2? p) {
+			return p != null && c.rect.Contains(p.Value) && clips[clips.Count - 1].Contains(p.Value);
+		}
+
+		// the first control under the press takes the touch; its release inside it clicks it
 		static bool Clicked(Call c) {
-			if (!enabled || click == null) return false;
-			Vector2 p = click.Value;
-			if (!c.rect.Contains(p) || !clips[clips.Count - 1].Contains(p)) return false;
+			control++;
+			if (!enabled) return false;
+			if (Inside(c, press)) {
+				press = null;
+				hotScript = script;
+				hotControl = control;
+			}
+			if (!Inside(c, click) || hotScript != script || hotControl != control) return false;
 			click = null;
+			hotScript = null;
 			return true;
 		}
 

@@ -725,6 +725,17 @@ public class MusicSelect : BgBase {
 			&& !shopbox.getIsShow() && !dialogbox.getIsShow()) {
 				Application.OpenURL("market://search?q=pub:WelreLin");
 			}
+
+			tex = btnItemShop.normal.background;
+			btnItemShop.fixedWidth = 60*scrRatio;
+			btnItemShop.fixedHeight = 60*scrRatio;
+			sz.x = btnItemShop.fixedWidth;
+			sz.y = btnItemShop.fixedHeight;
+			rb = new Rect(scrWidth - sz.x - 240*scrRatio - 18*scrRatio, 22*scrHeightRatio, sz.x, sz.y);
+			if (GUI.Button(rb, "", btnItemShop)
+			&& !shopbox.getIsShow() && !dialogbox.getIsShow()) {
+				shopbox.show();
+			}
 		} else {
 			GUI.enabled = !IsProcessing();
 		}
