@@ -19,6 +19,7 @@ public static class Program {
 			case "--data": Host.dataPath = Path.GetFullPath(args[++i]); break;
 			case "--package": Android.UnityPlayerActivity.current.packageName = args[++i]; break;
 			case "--device-id": Android.UnityPlayerActivity.current.deviceId = args[++i]; break;
+			case "--port": GooglePlayGames.Android.AndroidRtmpClient.port = int.Parse(args[++i]); break;
 			default: scene = args[i]; break;
 			}
 		}

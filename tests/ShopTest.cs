@@ -87,13 +87,31 @@ public class ShopTest {
 		}
 	}
 
+	static int Shown() { return Host.log.Count(l => l == "Ad interstitial shown"); }
+
 	[Fact]
-	public void MusicSelectShowsAnInterstitialOnFirstOpenAndWithTheExitDialog() {
+	public void InterstitialsOnFirstOpenWithTheExitDialogAndAtTheOddsOfResultAndFailure() {
 		StartAs(null);
 		Host.Load("MusicSelect");
 		Game.Run("wait 0.1");
-		Assert.Single(Host.log.Where(l => l == "Ad interstitial shown"));
+		Assert.Equal(1, Shown());
 		Game.Run("key Escape\nwait 0.1");
-		Assert.Equal(2, Host.log.Count(l => l == "Ad interstitial shown"));
+		Assert.Equal(2, Shown());
+
+		// the list buttons of Result and Failure draw 0..9 and show one above 3
+		var outcomes = new System.Collections.Generic.HashSet<bool>();
+		for (int seed = 0; seed < 10; seed++) {
+			foreach (string scene in new[] { "Result", "Failure" }) {
+				Game.Start(scene);
+				Game.Run("wait 0.1");
+				Assert.True(Game.Logged("Ad interstitial loaded"));
+				UnityEngine.Random.seed = seed;
+				bool expected = new System.Random(seed).Next(0, 10) > 3;
+				Game.Tap(scene == "Result" ? "button btnList" : "button btns0");
+				Assert.Equal(expected, Shown() == 1);
+				outcomes.Add(expected);
+			}
+		}
+		Assert.Equal(2, outcomes.Count);
 	}
 }

@@ -1,8 +1,10 @@
 // Stand-in of the Google Play Games plug-in: the Android client. Sign-in answers yes (only a test's own call makes it
 // refuse); scores and achievements are recorded and printed, and the leaderboard and achievement screens print them.
+// Its rooms for two-player matches are AndroidRtmpClient's.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 
 namespace GooglePlayGames.Android {
@@ -12,6 +14,7 @@ namespace GooglePlayGames.Android {
 		bool authenticated;
 		Dictionary<string, long> scores = new Dictionary<string, long>();
 		Dictionary<string, double> achievements = new Dictionary<string, double>();
+		AndroidRtmpClient rtmp = new AndroidRtmpClient();
 
 		public void Authenticate(Action<bool> callback, bool silent) {
 			authenticated = !refuseSignIn;
@@ -43,5 +46,8 @@ namespace GooglePlayGames.Android {
 			Debug.Log("Google Play leaderboards:");
 			foreach (var kv in scores) Debug.Log("  " + kv.Key + " " + kv.Value);
 		}
+
+		public void RegisterInvitationDelegate(InvitationReceivedDelegate deleg) { rtmp.RegisterInvitationDelegate(deleg); }
+		public IRtmpClient GetRtmpClient() { return rtmp; }
 	}
 }

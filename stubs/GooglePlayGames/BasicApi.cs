@@ -1,8 +1,11 @@
 // Stand-in of the Google Play Games plug-in: the client interface and the editor's dummy client.
 using System;
+using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi {
+	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+
 	public interface IPlayGamesClient {
 		void Authenticate(Action<bool> callback, bool silent);
 		bool IsAuthenticated();
@@ -11,6 +14,8 @@ namespace GooglePlayGames.BasicApi {
 		void UnlockAchievement(string achievementId, double progress, Action<bool> callback);
 		void ShowAchievementsUI();
 		void ShowLeaderboardUI();
+		void RegisterInvitationDelegate(InvitationReceivedDelegate deleg);
+		IRtmpClient GetRtmpClient();
 	}
 
 	public class DummyClient : IPlayGamesClient {
@@ -24,5 +29,7 @@ namespace GooglePlayGames.BasicApi {
 		public void UnlockAchievement(string achievementId, double progress, Action<bool> callback) { if (callback != null) callback(false); }
 		public void ShowAchievementsUI() { }
 		public void ShowLeaderboardUI() { }
+		public void RegisterInvitationDelegate(InvitationReceivedDelegate deleg) { }
+		public IRtmpClient GetRtmpClient() { return null; }
 	}
 }

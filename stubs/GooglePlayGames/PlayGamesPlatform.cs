@@ -2,6 +2,7 @@
 // that the game's PlayGamesClientFactory hands out.
 using System;
 using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames {
@@ -31,5 +32,8 @@ namespace GooglePlayGames {
 		}
 		public void ShowAchievementsUI() { client.ShowAchievementsUI(); }
 		public void ShowLeaderboardUI() { client.ShowLeaderboardUI(); }
+
+		public IRtmpClient RealTime { get { return client.GetRtmpClient(); } }
+		public void RegisterInvitationDelegate(InvitationReceivedDelegate deleg) { client.RegisterInvitationDelegate(deleg); }
 	}
 }

@@ -164,6 +164,13 @@ namespace UnityEngine {
 				for (int i = 0; i < a.Length; i++) a.SetValue(Remap(a.GetValue(i), map), i);
 				return a;
 			}
+			// a serialized List<T> is the clone's own, as an array is
+			var list = v as IList;
+			if (list != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
+				var copy = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object o in list) copy.Add(Remap(o, map));
+				return copy;
+			}
 			return v;
 		}
 

@@ -192,6 +192,6 @@ namespace UnityEngine {
 		static System.Random rnd = new System.Random();
 		public static int seed { set { rnd = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
+		public static float Range(float min, float max) { return min + (float)(rnd.Next() / (double)(int.MaxValue - 1)) * (max - min); }
 	}
 }

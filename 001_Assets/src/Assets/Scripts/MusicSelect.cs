@@ -896,6 +896,20 @@ public class MusicSelect : BgBase {
 					
 				}
 			}
+
+			rb = new Rect(rb.x, rb.yMax + 5*scrRatio, sz.x, sz.y);
+			if (GUI.Button(rb, "", btnGoogleMulti)
+			&& !shopbox.getIsShow() && !dialogbox.getIsShow()) {
+				googleplayLogined = PlayerPrefs.GetInt("GPlayLogin", 0) != 0;
+				if (!googleplayLogined) {
+					gpScript.Init();
+					dialogbox.show(110);
+					dialogbox.showCloseButton = false;
+					gpScript.Signin(gploginmp);
+				} else {
+					gploginmp(true);
+				}
+			}
 			
 			GUIShowLife(mChar);
 			

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
+using GooglePlayGames;
 using GooglePlayGames.BasicApi.Multiplayer;
 
-public class gpRtpListener
+public class gpRtpListener : RealTimeMultiplayerListener
 {
     public delegate bool invitationAcceptedCallback();
     public delegate void invitationCallback();
@@ -27,6 +30,12 @@ public class gpRtpListener
     public long recvResultScore;
     public bool bIsMyWin;
 
+    private float progress = 0f;
+    private bool isMyInvite = false;
+    private bool isInRoom = false;
+    private string vsName = string.Empty;
+    private Invitation lastInvitation;
+
     private invitationAcceptedCallback acceptedCallback;
     private invitationCallback invitedCallback;
     private roomWaitCallback waitCallback;
@@ -40,6 +49,7 @@ public class gpRtpListener
     {
         acceptedCallback = accepted;
         invitedCallback = invited;
+        PlayGamesPlatform.Instance.RegisterInvitationDelegate(OnInvitationReceived);
     }
     public void setInvitationCallback(invitationCallback invited) { invitedCallback = invited; }
     public void setRoomWaitCallback(roomWaitCallback cb) { waitCallback = cb; }
@@ -56,15 +66,130 @@ public class gpRtpListener
         leftCallback = null;
     }
 
-    public Invitation getLastInvitation() { return null; }
-    public void acceptInvitation(string invitationId, roomConnectCallback cb) { }
-    public void declineInvitation(string invitationId) { }
-    public float getProgress() { return 0f; }
-    public bool getIsMyInvite() { return false; }
-    public bool getIsInRoom() { return false; }
-    public string getVsName() { return string.Empty; }
-    public void sendInit(int line, int mode, int musicId) { }
-    public void sendScore(long score) { }
-    public void sendResult(long score, int cool, int good, int bad) { }
-    public void LeaveRoom() { }
+    public Invitation getLastInvitation() { return lastInvitation; }
+    public float getProgress() { return progress; }
+    public bool getIsMyInvite() { return isMyInvite; }
+    public bool getIsInRoom() { return isInRoom; }
+    public string getVsName() { return vsName; }
+
+    public void startQuickMatch()
+    {
+        newRoom(false);
+        PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, this);
+    }
+
+    public void startInvitation()
+    {
+        newRoom(true);
+        PlayGamesPlatform.Instance.RealTime.CreateWithInvitationScreen(1, 1, 0, this);
+    }
+
+    public void acceptInvitation(string invitationId, roomConnectCallback cb)
+    {
+        connectCallback = cb;
+        lastInvitation = null;
+        newRoom(false);
+        PlayGamesPlatform.Instance.RealTime.AcceptInvitation(invitationId, this);
+    }
+
+    public void declineInvitation(string invitationId)
+    {
+        lastInvitation = null;
+        PlayGamesPlatform.Instance.RealTime.DeclineInvitation(invitationId);
+    }
+
+    private void newRoom(bool myInvite)
+    {
+        isMyInvite = myInvite;
+        isInRoom = false;
+        isHost = false;
+        progress = 0f;
+        vsName = string.Empty;
+        recvResult = false;
+        recvResultScore = 0;
+        bIsMyWin = false;
+    }
+
+    public void sendInit(int line, int mode, int musicId) { send("I " + line + " " + mode + " " + musicId); }
+    public void sendScore(long score) { send("S " + score); }
+    public void sendResult(long score, int cool, int good, int bad) { send("R " + score + " " + cool + " " + good + " " + bad); }
+
+    private void send(string msg)
+    {
+        if (isInRoom)
+        {
+            PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, Encoding.UTF8.GetBytes(msg));
+        }
+    }
+
+    public void LeaveRoom()
+    {
+        isInRoom = false;
+        PlayGamesPlatform.Instance.RealTime.LeaveRoom();
+    }
+
+    private void OnInvitationReceived(Invitation invitation, bool shouldAutoAccept)
+    {
+        if (shouldAutoAccept)
+        {
+            if (acceptedCallback != null && acceptedCallback())
+            {
+                acceptInvitation(invitation.InvitationId, connectCallback);
+            }
+        }
+        else if (invitedCallback != null)
+        {
+            lastInvitation = invitation;
+            invitedCallback();
+        }
+    }
+
+    public void OnRoomSetupProgress(float percent)
+    {
+        progress = percent;
+        if (waitCallback != null) waitCallback(percent);
+    }
+
+    public void OnRoomConnected(bool success)
+    {
+        isInRoom = success;
+        if (success)
+        {
+            // the first of the two participants by id is the host on both sides
+            List<Participant> all = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
+            isHost = all[0].ParticipantId == PlayGamesPlatform.Instance.RealTime.GetSelf().ParticipantId;
+            vsName = all[isHost ? 1 : 0].DisplayName;
+        }
+        if (connectCallback != null) connectCallback(success);
+    }
+
+    public void OnLeftRoom()
+    {
+        isInRoom = false;
+        if (leftCallback != null) leftCallback();
+    }
+
+    public void OnPeersDisconnected(string[] participantIds)
+    {
+        LeaveRoom();
+    }
+
+    public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data)
+    {
+        string[] w = Encoding.UTF8.GetString(data).Split(' ');
+        switch (w[0])
+        {
+        case "I":
+            if (initCallback != null) initCallback(int.Parse(w[1]), int.Parse(w[2]), int.Parse(w[3]));
+            break;
+        case "S":
+            if (scoreCallback != null) scoreCallback(long.Parse(w[1]));
+            break;
+        case "R":
+            recvResult = true;
+            recvResultScore = long.Parse(w[1]);
+            if (resultCallback != null) resultCallback(recvResultScore, int.Parse(w[2]), int.Parse(w[3]), int.Parse(w[4]));
+            break;
+        }
+    }
 }

@@ -2,15 +2,30 @@ using UnityEngine;
 
 public class googlePlayBox : BgBase
 {
+	private const float ROOM_WAIT_TIME = 30f;
+
+	public Texture2D texBg;
+	public GUIStyle btnLeaderboard;
+	public GUIStyle btnAchievement;
+	public GUIStyle btnSignout;
+	public GUIStyle btnQuickMatch;
+	public GUIStyle btnInvite;
+	public GUIStyle boxBg;
+
 	public bool isShow = false;
+	public bool isMulti = false;
+
+	private MusicSelect musicselect;
 
 	public void show()
 	{
+		isMulti = false;
 		isShow = true;
 	}
 
 	public void showMulti()
 	{
+		isMulti = true;
 		isShow = true;
 	}
 
@@ -22,5 +37,79 @@ public class googlePlayBox : BgBase
 	public bool getIsShow()
 	{
 		return isShow;
+	}
+
+	void OnGUI()
+	{
+		if (isShow == false)
+			return;
+
+		GUI.depth = 10;
+
+		Rect rectBgBox = new Rect(0, 0, scrWidth, scrHeight);
+		GUI.DrawTexture(rectBgBox, texBg);
+
+		GUIStyle[] btns;
+		if (isMulti) {
+			btns = new GUIStyle[] { btnQuickMatch, btnInvite };
+		} else {
+			btns = new GUIStyle[] { btnLeaderboard, btnAchievement, btnSignout };
+		}
+
+		musicselect = Camera.main.GetComponent<MusicSelect>();
+		GooglePlayScript gpScript = GooglePlayScript.getInstance();
+
+		for (int tmp=0 ; tmp < btns.Length; ++tmp) {
+			Texture2D tex = btns[tmp].normal.background;
+			Vector2 vItem;
+			vItem.x = tex.width * scrRatio;
+			vItem.y = tex.height * scrRatio;
+
+			float y2 = scrHeight*0.2f + (vItem.y * tmp) + 5*tmp*scrRatio;
+			Rect rect = new Rect(scrWidth*0.5f - vItem.x*0.5f, y2, vItem.x, vItem.y);
+			if (GUI.Button(rect, "", btns[tmp])) {
+				if (btns[tmp] == btnLeaderboard) {
+					gpScript.openLeaderBoard();
+				} else if (btns[tmp] == btnAchievement) {
+					gpScript.openAchivement();
+				} else if (btns[tmp] == btnSignout) {
+					gpScript.Signout();
+					hide();
+					musicselect.dialogbox.show(120);
+				} else {
+					hide();
+					startRoom(btns[tmp] == btnInvite);
+				}
+			}
+		}
+
+		if (GUI.Button(rectBgBox, "", boxBg)) {
+			hide();
+		}
+	}
+
+	private void startRoom(bool invite)
+	{
+		DialogBox dialogbox = musicselect.dialogbox;
+		if (Global.getHeartCount(musicselect.mChar) <= 0) {
+			dialogbox.show(0);
+			return;
+		}
+
+		// 첫 로그인 직후에도 방 콜백을 받도록
+		gpRtpListener gp = gpRtpListener.getInstance();
+		gp.setInvitationReceive(musicselect.gprtmp_accepted, musicselect.gprtmp_invited);
+		gp.setRoomWaitCallback(musicselect.gprtmp_roomwait);
+		gp.setRoomInitCallback(musicselect.gprtmp_roomjoin);
+		gp.setRoomConnectCallback(musicselect.gprtmp_roommaked);
+
+		dialogbox.show(invite ? 204 : 202);
+		dialogbox.setResultCallback(musicselect.gprtmp_cancelmake);
+		musicselect.setRtmpWaitTime(ROOM_WAIT_TIME);
+		if (invite) {
+			gp.startInvitation();
+		} else {
+			gp.startQuickMatch();
+		}
 	}
 }
