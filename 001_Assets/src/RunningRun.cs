@@ -860,7 +860,7 @@ public class RunningRun : RunningBase
 
 	public void gprtmp_recvResult(long vsscore, int vscool, int vsgood, int vsbad){
 		// 切れた
-        if (vsscore == 0)
+        if (vsscore == 0 && !reserveClear)
         {
             // 	相手が抜けたら反応しまぁす、リザルトロード
             // 	勝利とする

@@ -11,7 +11,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
@@ -70,6 +69,9 @@ namespace GooglePlayGames.Android {
 
 		static string Name() { return new DirectoryInfo(Host.dataPath).Name; }
 
+		// a thread of the link's own: its calls block
+		static void Go(ThreadStart action) { new Thread(action) { IsBackground = true }.Start(); }
+
 		static Link Dial() {
 			var client = new TcpClient();
 			try {
@@ -119,7 +121,7 @@ namespace GooglePlayGames.Android {
 		}
 
 		public void DeclineInvitation(string invitationId) {
-			Task.Run(() => {
+			Go(() => {
 				Link link = Dial();
 				if (link == null) return;
 				if (link.Hear()[1] == invitationId) link.Say("decline " + invitationId);
@@ -131,7 +133,7 @@ namespace GooglePlayGames.Android {
 			invitationDelegate = deleg;
 			if (deleg == null || polling) return;
 			polling = true;
-			Task.Run(() => {
+			Go(() => {
 				while (invitationDelegate != null) {
 					Link link = room == null ? Dial() : null;
 					if (link != null) {
@@ -185,12 +187,12 @@ namespace GooglePlayGames.Android {
 
 		// runs a step of setting up the room on its own thread until the step is done or the room left
 		static void Run(Room r, Func<bool> step) {
-			Task.Run(() => {
+			Go(() => {
 				while (!r.closed) {
 					try {
 						if (step()) return;
 					} catch (SocketException) {
-					} catch (ObjectDisposedException) {
+					} catch (InvalidOperationException) {
 					}
 					Thread.Sleep(300);
 				}

@@ -171,7 +171,9 @@ public class gpRtpListener : RealTimeMultiplayerListener
 
     public void OnPeersDisconnected(string[] participantIds)
     {
+        // an opponent that leaves gives a result of 0, as one that fails
         LeaveRoom();
+        if (!recvResult) receiveResult(0, 0, 0, 0);
     }
 
     public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data)
@@ -186,10 +188,15 @@ public class gpRtpListener : RealTimeMultiplayerListener
             if (scoreCallback != null) scoreCallback(long.Parse(w[1]));
             break;
         case "R":
-            recvResult = true;
-            recvResultScore = long.Parse(w[1]);
-            if (resultCallback != null) resultCallback(recvResultScore, int.Parse(w[2]), int.Parse(w[3]), int.Parse(w[4]));
+            receiveResult(long.Parse(w[1]), int.Parse(w[2]), int.Parse(w[3]), int.Parse(w[4]));
             break;
         }
+    }
+
+    private void receiveResult(long score, int cool, int good, int bad)
+    {
+        recvResult = true;
+        recvResultScore = score;
+        if (resultCallback != null) resultCallback(score, cool, good, bad);
     }
 }

@@ -885,7 +885,7 @@ public class Running : RunningBase
 	{
 		Debug.Log("gprtmp_recvResult score:" + vsscore + " / cool " + vscool + " / good " + vsgood + " / bad " + vsbad);
 
-		if (vsscore == 0)
+		if (vsscore == 0 && !this.reserveClear)
 		{
 			this.rtplistener.sendResult(0, 0, 0, 0);
 			Global.endMultiplayMode(1);

@@ -90,21 +90,15 @@ public class googlePlayBox : BgBase
 
 	private void startRoom(bool invite)
 	{
-		DialogBox dialogbox = musicselect.dialogbox;
-		if (Global.getHeartCount(musicselect.mChar) <= 0) {
-			dialogbox.show(0);
-			return;
-		}
-
-		// 첫 로그인 직후에도 방 콜백을 받도록
+		// MusicSelect registers them at start only when signed in already
 		gpRtpListener gp = gpRtpListener.getInstance();
 		gp.setInvitationReceive(musicselect.gprtmp_accepted, musicselect.gprtmp_invited);
 		gp.setRoomWaitCallback(musicselect.gprtmp_roomwait);
 		gp.setRoomInitCallback(musicselect.gprtmp_roomjoin);
 		gp.setRoomConnectCallback(musicselect.gprtmp_roommaked);
 
-		dialogbox.show(invite ? 204 : 202);
-		dialogbox.setResultCallback(musicselect.gprtmp_cancelmake);
+		musicselect.dialogbox.show(invite ? 204 : 202);
+		musicselect.dialogbox.setResultCallback(musicselect.gprtmp_cancelmake);
 		musicselect.setRtmpWaitTime(ROOM_WAIT_TIME);
 		if (invite) {
 			gp.startInvitation();
