@@ -81,6 +81,7 @@ public class MenuTest {
 	[Fact]
 	public void RunnerListDetailPlayUsesAGem() {
 		Game.Start("MusicSelect");
+		PlayerPrefs.SetInt("totallifeuse", 8);
 		Game.Run("wait 0.1");
 		Game.Tap("button btnLanes0");
 		Game.Run("wait 1");
@@ -92,8 +93,9 @@ public class MenuTest {
 		Assert.Equal(0, Select().mPopup);
 		Game.Tap("button btnList");
 		Game.Tap("button btnPlay4");
-		Assert.Equal(1, Global.total_life_use);
-		Assert.Equal(1, PlayerPrefs.GetInt("totallifeuse", 0));
+		Assert.Equal(9, Global.total_life_use);
+		Assert.Equal(9, PlayerPrefs.GetInt("totallifeuse", 0));
+		Assert.True(Game.Logged("ReportProgress ACHIEVEMENT_ID_101 100"));
 		Assert.Equal(1, Global.mLane);
 		Assert.Equal("MusicLoading", Host.scene);
 	}
