@@ -181,12 +181,7 @@ public static partial class Scenes {
 
 		m.caption = GuiTexture("Caption", m.texsCaption[0], 0.5f, 0.93f);
 
-		var dialog = Go("DialogBox").AddComponent<DialogBox>();
-		Base(dialog);
-		dialog.dialogBg = Tex("dialogBg", 300, 200);
-		dialog.dialogClose = Style("dialogClose", 40, 40);
-		dialog.buttons = Styles("buttons", 3, 100, 50);
-		m.dialogbox = dialog;
+		m.dialogbox = Dialog();
 
 		var shop = Go("ItemShopBox").AddComponent<ItemShopBox>();
 		Base(shop);

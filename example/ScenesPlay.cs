@@ -28,6 +28,14 @@ public static partial class Scenes {
 		Host.MakePrefab(go);
 		return c;
 	}
+	// a note group prefab, tagged as Running and RunningRun look for it
+	static Transform Group<T>(string name) where T : Component {
+		GameObject go = Go(name);
+		go.tag = "note";
+		go.AddComponent<T>();
+		Host.MakePrefab(go);
+		return go.transform;
+	}
 	static DialogBox Dialog() {
 		var dialog = Go("DialogBox").AddComponent<DialogBox>();
 		Base(dialog);
@@ -108,11 +116,7 @@ public static partial class Scenes {
 		var note = Prefab<NoteRun>("NoteRun");
 		note.texs = Texs("NoteRun.texs", 2);
 		r.preNote = note.transform;
-		GameObject group = Go("NoteGroupRun");
-		group.tag = "note";
-		group.AddComponent<NoteGroupRun>();
-		Host.MakePrefab(group);
-		r.preNoteGroup = group.transform;
+		r.preNoteGroup = Group<NoteGroupRun>("NoteGroupRun");
 
 		GameObject cursor = Go("TimingCursor");
 		Anim(cursor, 0.3f, "release", "touch", "long note");
@@ -170,11 +174,7 @@ public static partial class Scenes {
 		var note = Prefab<Note>("Note");
 		note.texs = Texs("Note.texs", 5);
 		r.preNote = note.transform;
-		GameObject group = Go("NoteGroup");
-		group.tag = "note";
-		group.AddComponent<NoteGroup>();
-		Host.MakePrefab(group);
-		r.preNoteGroup = group.transform;
+		r.preNoteGroup = Group<NoteGroup>("NoteGroup");
 		GameObject pattern = Mesh("Pattern", Vector3.zero, Vector3.one);
 		Host.MakePrefab(pattern);
 		r.prePattern = pattern.transform;
