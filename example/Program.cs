@@ -1,5 +1,5 @@
 // The start: does the Unity player's part. It loads the first scene, runs frames of 1/60 s and turns standard input into
-// touches and keys. Commands, one a line: wait S | tap X Y | down X Y | move X Y | up | key Escape | show | quit
+// touches and keys. Commands, one a line: wait S | tap X Y | down X Y | move X Y | up | key Escape | pause | resume | show | quit
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,7 +29,7 @@ public static class Program {
 		while (!Host.quit && (line = Console.ReadLine()) != null) {
 			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) continue;
-			if (!Run(w)) Console.WriteLine("? wait S | tap X Y | down X Y | move X Y | up | key Escape | show | quit");
+			if (!Run(w)) Console.WriteLine("? wait S | tap X Y | down X Y | move X Y | up | key Escape | pause | resume | show | quit");
 		}
 		return 0;
 	}
@@ -64,6 +64,11 @@ public static class Program {
 			KeyCode key;
 			if (w.Length < 2 || !Enum.TryParse(w[1], true, out key)) return false;
 			Host.Key(key);
+			Host.Step(frame);
+			return true;
+		case "pause":
+		case "resume":
+			Host.Pause(w[0] == "pause");
 			Host.Step(frame);
 			return true;
 		case "show":

@@ -272,6 +272,14 @@ public class GooglePlayTest : IDisposable {
 		Assert.Equal("Failure", Host.scene);
 		other.Wait("R 0 0 0 0");
 		Assert.Equal(1, PlayerPrefs.GetInt("multi_lose", 0));
+
+		// and so does the copy that goes to the background, leaving the room
+		other = QuickMatch();
+		Game.Run("pause");
+		other.Wait("R 0 0 0 0");
+		Assert.Equal(1, PlayerPrefs.GetInt("multi_lose", 0));
+		Assert.False(gpRtpListener.getInstance().getIsInRoom());
+		Until(() => other.left);
 	}
 
 	[Fact]

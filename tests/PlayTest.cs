@@ -211,6 +211,13 @@ public class PlayTest {
 		Assert.True(music.isPlaying);
 		Assert.InRange(music.time, time, time + 0.2f);
 
+		// the app that goes to the background and comes back is paused
+		Game.Run("pause\nresume");
+		Assert.False(music.isPlaying);
+		Assert.Equal(new[] { "btnPauses0", "btnPauses1" }, Game.Names("button btnPauses"));
+		Game.Tap("button btnPauses1");
+		Game.Run("wait 4.2");
+
 		Game.Tap("button btnPauses2");
 		Assert.True(Game.Shown("texture texPauseBg"));
 		Game.Tap("button btnPauses0");

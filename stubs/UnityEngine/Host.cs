@@ -309,6 +309,11 @@ namespace UnityEngine {
 		}
 		public static void Key(KeyCode key) { keys.Add(key); }
 
+		// The app goes to the background (true) or comes back (false).
+		public static void Pause(bool paused) {
+			foreach (MonoBehaviour mb in Behaviours()) Call(mb, "OnApplicationPause", paused);
+		}
+
 		// One frame of the player loop.
 		public static void Step(float dt) {
 			frameCount++;
@@ -383,8 +388,10 @@ namespace UnityEngine {
 			foreach (GUI.Call c in GUI.calls.OrderByDescending(c => c.depth)) lines.Add(c.ToString());
 			foreach (GameObject go in Objects()) {
 				if (!go.activeInHierarchy) continue;
+				var ren = go.GetComponent<Renderer>();
 				var tm = go.GetComponent<TextMesh>();
-				if (tm != null) lines.Add(string.Format("text {0} \"{1}\"", go.name, tm.text));
+				if (tm != null && (ren == null || ren.enabled)) lines.Add(string.Format("text {0} \"{1}\"", go.name, tm.text));
+				if (ren != null && ren.enabled && ren.material.mainTexture != null) lines.Add(string.Format("renderer {0} {1}", go.name, ren.material.mainTexture.name));
 				var g = go.GetComponent<GUITexture>();
 				if (g != null && g.enabled) lines.Add(string.Format("guitexture {0} {1}", go.name, ToGui(g.GetScreenRect())));
 				var box = go.GetComponent<BoxCollider>();
