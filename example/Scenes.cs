@@ -63,7 +63,7 @@ public static partial class Scenes {
 		g.pixelInset = new Rect(-texture.width / 2, -texture.height / 2, texture.width, texture.height);
 		return g;
 	}
-	// a quad: a renderer with a box collider of the object's scale
+	// a quad: an object of this scale with a renderer
 	static GameObject Mesh(string name, Vector3 position, Vector3 scale, Transform parent = null) {
 		GameObject go = Go(name, position, parent);
 		go.transform.localScale = scale;

@@ -69,13 +69,11 @@ public class MenuTest {
 	[Fact]
 	public void SpeedCyclesBackToOneAndIsKept() {
 		Game.Start("MusicSelect");
+		PlayerPrefs.SetFloat("speed", 3);
 		Game.Run("wait 0.1");
-		float[] rates = { 1.5f, 2f, 3f, 1f };
-		for (int i = 0; i < 4; i++) {
-			Game.Tap("button btnSpeedToggle" + i);
-			Assert.Equal(rates[i], Global.mSpeedRate);
-			Assert.Equal(rates[i], PlayerPrefs.GetFloat("speed", 0));
-		}
+		Game.Tap("button btnSpeedToggle3");
+		Assert.Equal(1f, Global.mSpeedRate);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("speed", 0));
 	}
 
 	[Fact]

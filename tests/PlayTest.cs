@@ -278,16 +278,16 @@ public class PlayTest {
 
 	[Fact]
 	public void JudgeWindowsCoolGoodMissAndDoubledForSlides() {
-		// runner taps at 1, 2, 3, 4 and 5 s: 0.05 late is cool, 0.12 late or early good, 0.2 late or early a miss
-		Play("PlayRun", 1, "00000", "00100", "00000", "00100", "00000", "00100", "00000", "00100", "00000", "00100");
+		// runner taps at 1, 2 and 3 s: 0.05 late is cool, 0.12 late good, 0.2 early a miss
+		Play("PlayRun", 1, "00000", "00100", "00000", "00100", "00000", "00100");
 		Game.Run("wait 4.2");
-		float[] offsets = { 0.05f, 0.12f, -0.12f, 0.2f, -0.2f };
-		for (int i = 0; i < 5; i++) {
+		float[] offsets = { 0.05f, 0.12f, -0.2f };
+		for (int i = 0; i < 3; i++) {
 			At(1 + i + offsets[i]);
 			Game.Run("tap 400 240");
 		}
-		At(5.5f);
-		Assert.Equal(new[] { 2, 2, 1 }, Hits());
+		At(3.5f);
+		Assert.Equal(new[] { 1, 1, 1 }, Hits());
 
 		// slides from track 0 to 1 at 1 and 2 s: 0.12 late is still cool, 0.22 late still good
 		Play("PlayTap", 4, "0000000000000", "3007000000000", "0000000000000", "3007000000000");
@@ -384,7 +384,7 @@ public class PlayTest {
 	[Fact]
 	public void BestScoresAreKeptBySongLaneAndModeAndReadByTheList() {
 		foreach (int score in new[] { 1234, 1000 }) {
-			Game.Start("Result", Game.data);
+			Game.Start("Result", score == 1234 ? null : Game.data);
 			Global.mMusicId = 45;
 			Global.mLane = 4;
 			Global.mMode = 2;

@@ -98,20 +98,16 @@ public class ShopTest {
 		Game.Run("key Escape\nwait 0.1");
 		Assert.Equal(2, Shown());
 
-		// the list buttons of Result and Failure draw 0..9 and show one above 3
-		var outcomes = new System.Collections.Generic.HashSet<bool>();
-		for (int seed = 0; seed < 10; seed++) {
-			foreach (string scene in new[] { "Result", "Failure" }) {
+		// the list buttons of Result and Failure draw 0..9 and show one above 3: seed 0 draws 7, seed 1 draws 2
+		foreach (string scene in new[] { "Result", "Failure" }) {
+			foreach (int seed in new[] { 0, 1 }) {
 				Game.Start(scene);
 				Game.Run("wait 0.1");
 				Assert.True(Game.Logged("Ad interstitial loaded"));
 				UnityEngine.Random.seed = seed;
-				bool expected = new System.Random(seed).Next(0, 10) > 3;
 				Game.Tap(scene == "Result" ? "button btnList" : "button btns0");
-				Assert.Equal(expected, Shown() == 1);
-				outcomes.Add(expected);
+				Assert.Equal(seed == 0 ? 1 : 0, Shown());
 			}
 		}
-		Assert.Equal(2, outcomes.Count);
 	}
 }

@@ -3,7 +3,7 @@
 using UnityEngine;
 
 namespace GoogleMobileAds.Api {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom = 1 }
 
 	public class AdSize {
 		public static readonly AdSize Banner = new AdSize();
@@ -16,12 +16,8 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class BannerView {
-		string adUnitId;
 		AdPosition position;
-		public BannerView(string adUnitId, AdSize adSize, AdPosition position) {
-			this.adUnitId = adUnitId;
-			this.position = position;
-		}
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.position = position; }
 		public void LoadAd(AdRequest request) { Show(); }
 		public void Show() { Debug.Log("Ad banner shown " + position); }
 		public void Hide() { Debug.Log("Ad banner hidden " + position); }
@@ -29,9 +25,8 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class InterstitialAd {
-		string adUnitId;
 		bool loaded;
-		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+		public InterstitialAd(string adUnitId) { }
 		public void LoadAd(AdRequest request) {
 			loaded = true;
 			Debug.Log("Ad interstitial loaded");

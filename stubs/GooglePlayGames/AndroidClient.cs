@@ -21,7 +21,6 @@ namespace GooglePlayGames.Android {
 			Debug.Log("Google Play sign-in: " + (authenticated ? "signed in" : "refused"));
 			if (callback != null) callback(authenticated);
 		}
-		public bool IsAuthenticated() { return authenticated; }
 		public void SignOut() {
 			authenticated = false;
 			Debug.Log("Google Play signed out");

@@ -8,7 +8,6 @@ namespace GooglePlayGames.BasicApi {
 
 	public interface IPlayGamesClient {
 		void Authenticate(Action<bool> callback, bool silent);
-		bool IsAuthenticated();
 		void SignOut();
 		void SubmitScore(string leaderboardId, long score, Action<bool> callback);
 		void UnlockAchievement(string achievementId, double progress, Action<bool> callback);
@@ -23,7 +22,6 @@ namespace GooglePlayGames.BasicApi {
 			Debug.Log("DummyClient: Authenticate");
 			if (callback != null) callback(false);
 		}
-		public bool IsAuthenticated() { return false; }
 		public void SignOut() { }
 		public void SubmitScore(string leaderboardId, long score, Action<bool> callback) { if (callback != null) callback(false); }
 		public void UnlockAchievement(string achievementId, double progress, Action<bool> callback) { if (callback != null) callback(false); }

@@ -22,7 +22,6 @@ namespace GooglePlayGames {
 		}
 
 		public ILocalUser localUser { get { return this; } }
-		public bool authenticated { get { return client.IsAuthenticated(); } }
 		public void Authenticate(Action<bool> callback) { client.Authenticate(callback, false); }
 		public void SignOut() { client.SignOut(); }
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-	public class AndroidJavaObject : IDisposable {
+	public class AndroidJavaObject {
 		internal object target;
 
 		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
@@ -15,7 +15,6 @@ namespace UnityEngine {
 			if (m == null) throw new MissingMethodException("java.lang.NoSuchMethodError: " + methodName);
 			return m.Invoke(target, args);
 		}
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject {

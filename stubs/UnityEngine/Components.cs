@@ -32,7 +32,7 @@ namespace UnityEngine {
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture2D : Texture {
 		Color[] pixels;
@@ -40,7 +40,6 @@ namespace UnityEngine {
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		Color[] Pixels() { return pixels ?? (pixels = new Color[width * height]); }
-		public Color[] GetPixels() { return (Color[])Pixels().Clone(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) {
 			Color[] p = Pixels(), block = new Color[blockWidth * blockHeight];
 			for (int j = 0; j < blockHeight; j++) {
@@ -53,7 +52,6 @@ namespace UnityEngine {
 			pixels = (Color[])colors.Clone();
 		}
 		public void SetPixel(int x, int y, Color color) { Pixels()[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return Pixels()[y * width + x]; }
 		public void Apply() { }
 		public void Compress(bool highQuality) { }
 	}
@@ -80,16 +78,14 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public bool loop = true;
-		public int playCount;
-		public void Play() { playCount++; }
+		public void Play() { }
 	}
 
 	public class ParticleEmitter : Component {
-		public int emitCount;
-		public void Emit() { emitCount++; }
+		public void Emit() { }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object {
 		public float length = 1;
@@ -171,7 +167,6 @@ namespace UnityEngine {
 		public bool loop;
 		public float time;
 		public bool isPlaying { get; private set; }
-		public List<AudioClip> oneShots = new List<AudioClip>();
 
 		public void Play() {
 			if (clip == null) return;
@@ -179,9 +174,8 @@ namespace UnityEngine {
 			isPlaying = true;
 		}
 		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; time = 0; }
-		public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		internal void Tick(float dt) {
 			if (!isPlaying) return;
@@ -195,7 +189,6 @@ namespace UnityEngine {
 				}
 			}
 		}
-		internal override void CopyTo(Component c) { ((AudioSource)c).oneShots = new List<AudioClip>(); }
 	}
 
 	public class Camera : Behaviour {
@@ -290,7 +283,7 @@ namespace UnityEngine {
 				float d;
 				if (box != null && box.enabled && box.Raycast(origin, direction, out d) && d < best) {
 					best = d;
-					hitInfo = new RaycastHit { point = origin + direction * d, distance = d, collider = box };
+					hitInfo = new RaycastHit { point = origin + direction * d, collider = box };
 				}
 			}
 			return hitInfo.collider != null;

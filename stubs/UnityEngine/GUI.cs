@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5 }
 
 	public class GUIStyleState {
 		public Texture2D background;
@@ -23,7 +23,6 @@ namespace UnityEngine {
 		public float fixedWidth;
 		public float fixedHeight;
 
-		public GUIStyle() { }
 		public GUIStyle(string name) { this.name = name; }
 
 		public Vector2 CalcSize(GUIContent content) {
@@ -37,9 +36,7 @@ namespace UnityEngine {
 
 	public class GUIContent {
 		public string text;
-		public Texture image;
 		public static GUIContent none { get { return new GUIContent(""); } }
-		public GUIContent() { text = ""; }
 		public GUIContent(string text) { this.text = text; }
 	}
 
@@ -47,10 +44,9 @@ namespace UnityEngine {
 		public GUIStyle label = new GUIStyle("label");
 		public GUIStyle button = new GUIStyle("button");
 		public GUIStyle box = new GUIStyle("box");
-		public GUIStyle toggle = new GUIStyle("toggle");
 
 		public GUIStyle GetStyle(string styleName) {
-			foreach (GUIStyle s in new[] { label, button, box, toggle }) {
+			foreach (GUIStyle s in new[] { label, button, box }) {
 				if (string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
 			}
 			return null;
@@ -145,13 +141,11 @@ namespace UnityEngine {
 		public static void DrawTexture(Rect position, Texture image) { Record("texture", position, null, null, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
 
-		public static void Label(Rect position, string text) { Label(position, text, skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, null, text, null); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content.text, style); }
 
 		public static void Box(Rect position, GUIContent content) { Record("box", position, null, content.text, null); }
 
-		public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style) {
 			return Clicked(Record("button", position, style, text, null));
 		}

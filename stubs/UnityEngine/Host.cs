@@ -261,7 +261,7 @@ namespace UnityEngine {
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string name) {
-			invokes.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
+			invokes.RemoveAll(i => i.owner == (object)owner && i.name == name);
 		}
 		#endregion
 
@@ -295,9 +295,7 @@ namespace UnityEngine {
 		public static void TouchMove(float x, float y) {
 			if (touches.Count == 0) return;
 			Touch t = touches[0];
-			var p = new Vector2(x, screenHeight - y);
-			t.deltaPosition = p - t.position;
-			t.position = p;
+			t.position = new Vector2(x, screenHeight - y);
 			t.phase = TouchPhase.Moved;
 			touches[0] = t;
 		}
@@ -370,7 +368,6 @@ namespace UnityEngine {
 			for (int i = 0; i < touches.Count; i++) {
 				Touch t = touches[i];
 				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
 				touches[i] = t;
 			}
 			keys.Clear();

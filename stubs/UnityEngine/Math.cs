@@ -6,10 +6,7 @@ namespace UnityEngine {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
@@ -18,7 +15,6 @@ namespace UnityEngine {
 	public struct Vector3 {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
@@ -29,9 +25,7 @@ namespace UnityEngine {
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-6f ? this / m : zero; } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
@@ -42,7 +36,6 @@ namespace UnityEngine {
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
@@ -133,21 +126,17 @@ namespace UnityEngine {
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
 	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMin { get { return x; } }
-		public float yMin { get { return y; } }
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
 		public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
@@ -162,30 +151,17 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Mathf {
-		public const float PI = (float)Math.PI;
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
-		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
 	public static class Random {

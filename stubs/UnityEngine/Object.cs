@@ -89,7 +89,6 @@ namespace UnityEngine {
 			foreach (Transform t in transform) t.gameObject.SetActiveRecursively(state);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) {
 			foreach (Component c in components.ToArray()) {
 				if (c is MonoBehaviour) Host.Call((MonoBehaviour)c, methodName, value);
@@ -152,7 +151,6 @@ namespace UnityEngine {
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
 	}
 
@@ -193,7 +191,7 @@ namespace UnityEngine {
 		public Vector3 lossyScale {
 			get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
@@ -204,8 +202,6 @@ namespace UnityEngine {
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string name) {
 			foreach (Transform t in children) {
 				if (t.name == name) return t;

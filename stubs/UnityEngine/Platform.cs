@@ -5,11 +5,11 @@ using System.IO;
 using System.Text;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Unknown = 42 }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum SystemLanguage { English = 10, Korean = 23 }
+	public enum ScreenOrientation { LandscapeLeft = 3, AutoRotation = 5 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Escape = 27, Menu = 319 }
+	public enum KeyCode { Escape = 27 }
 
 	public sealed class SleepTimeout {
 		public const int NeverSleep = -1;
@@ -19,7 +19,6 @@ namespace UnityEngine {
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
 	}
@@ -50,7 +49,6 @@ namespace UnityEngine {
 		public static string persistentDataPath { get { return Directory.CreateDirectory(Host.dataPath).FullName; } }
 		public static string temporaryCachePath { get { return Path.Combine(Host.dataPath, "cache"); } }
 		public static SystemLanguage systemLanguage { get { return Host.language; } }
-		public static string loadedLevelName { get { return Host.scene; } }
 
 		public static void Quit() {
 			Host.Log("Application.Quit");
@@ -63,8 +61,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) { Host.Log(message == null ? "Null" : message.ToString()); }
-		public static void LogError(object message) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
 	}
 
 	public static class Handheld {
@@ -119,7 +115,6 @@ namespace UnityEngine {
 		}
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
 	}
 
 	public static class Resources {
@@ -171,14 +166,12 @@ namespace UnityEngine {
 	}
 
 	public sealed class WWWForm {
-		public Dictionary<string, string> fields = new Dictionary<string, string>();
-		public void AddField(string fieldName, string value) { fields[fieldName] = value; }
-		public void AddField(string fieldName, int i) { fields[fieldName] = i.ToString(); }
+		public void AddField(string fieldName, string value) { }
+		public void AddField(string fieldName, int i) { }
 	}
 
 	// file:// reads the file; no game server exists here, so any other request ends with an error
 	public sealed class WWW : IDisposable {
-		public string url { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1; } }
 		public string error { get; private set; }
@@ -189,7 +182,6 @@ namespace UnityEngine {
 
 		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form) {
-			this.url = url;
 			if (url.StartsWith("file://")) {
 				string path = url.Substring(7);
 				if (File.Exists(path)) bytes = File.ReadAllBytes(path);

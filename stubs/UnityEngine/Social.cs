@@ -5,7 +5,6 @@ using UnityEngine.SocialPlatforms;
 namespace UnityEngine.SocialPlatforms {
 	public interface ILocalUser {
 		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
 	}
 
 	public interface ISocialPlatform {
@@ -17,11 +16,8 @@ namespace UnityEngine.SocialPlatforms {
 	}
 
 	public class Local : ISocialPlatform, ILocalUser {
-		bool mAuthenticated;
 		public ILocalUser localUser { get { return this; } }
-		public bool authenticated { get { return mAuthenticated; } }
 		public void Authenticate(Action<bool> callback) {
-			mAuthenticated = true;
 			Debug.Log("Social: Authenticate");
 			callback(true);
 		}
