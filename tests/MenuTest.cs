@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,10 @@ public class MenuTest {
 	public void ModeSelectCharacterTogglesLinksAndExit() {
 		Game.Start("MusicSelect");
 		Game.Run("wait 1");
+		// a touch that ends under the exit dialog leaves no finger behind
+		Rect c = Game.Find("collider Char1");
+		Game.Run(string.Format(CultureInfo.InvariantCulture, "down {0} {1}\nkey Escape\nup", c.x + c.width / 2, c.y + c.height / 2));
+		Game.Tap("button dialogClose");
 		Game.Tap("collider Char2");
 		Assert.Equal(1, Select().mChar);
 		Game.Tap("button btnSpeedToggle0");
@@ -106,6 +111,12 @@ public class MenuTest {
 			Game.Tap("button btnLanes2");
 			Game.Run("wait 1");
 			Assert.False(Select().mModeSelect);
+			if (back == "collider HomeBtn") {
+				// a touch dragged off the button does not press it
+				Rect h = Game.Find(back);
+				Game.Run(string.Format(CultureInfo.InvariantCulture, "down {0} {1}\nmove 400 240\nup", h.x + h.width / 2, h.y + h.height / 2));
+				Assert.False(Select().mModeSelect);
+			}
 			if (back == "key") Game.Run("key Escape");
 			else Game.Tap(back);
 			Assert.True(Select().mModeSelect, back);
@@ -173,6 +184,13 @@ public class MenuTest {
 		Assert.Equal("In order to proceed, please clear the EASY mode first.", d.content);
 		d.setText(999);
 		Assert.Equal("Are you sure you want to quit the game?", d.content);
+
+		// a message after an invitation's yes/no has only its close button
+		d.show("invite", null, true);
+		d.show(0);
+		Game.Run("wait 0.02");
+		Assert.True(Game.Shown("button dialogClose"));
+		Assert.False(Game.Shown("button buttons"));
 	}
 
 	[Fact]

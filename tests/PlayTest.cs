@@ -98,8 +98,11 @@ public class PlayTest {
 		At(4.5f + 0.12f);
 		Game.Run("tap 400 240");
 		Assert.Equal(new[] { 0, 1, 1 }, Hits());
+		Texture bar = GameObject.Find("HpBar").GetComponent<Renderer>().material.mainTexture;
 		At(6);
 		Assert.Equal(new[] { 1, 1, 1 }, Hits());
+		// the life bar's texture made before the miss is let go
+		Assert.True(bar == null);
 		Assert.True(character.IsPlaying("run"));
 		At(7);
 		Game.Run("down 400 240");

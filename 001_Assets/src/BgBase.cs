@@ -50,8 +50,8 @@ public class BgBase : MonoBehaviour {
 		var tex = texLoadings[ idxLoading ];
 		var scr = scrRatio; // 個別に拡大するやー
 		var sz = new Vector2( tex.width * scr , tex.height * scr );
-		GUI.DrawTexture( new Rect( scrWidth / 2 - tex.width / 2 ,
-		                          scrHeight / 2 - tex.height / 2 , // 位置が違うとやりづらそう
+		GUI.DrawTexture( new Rect( scrWidth / 2 - sz.x / 2 ,
+		                          scrHeight / 2 - sz.y / 2 , // 位置が違うとやりづらそう
 		                          sz.x , // 画像調整で実サイズでもいい状態になったはず
 		                          sz.y ) , tex );
 		++ idxLoading;

@@ -101,7 +101,7 @@ public class Help : BgBase {
 		
 		scale.x = pageIndis[0].width * scrRatio;
 		scale.y = pageIndis[0].height * scrRatio;
-		x = (scrWidth - (scale.x * 2f - 1f) * pages.Length) / 2f;
+		x = (scrWidth - (pages.Length * 2f - 1f) * scale.x) / 2f;
 		dy = scrHeight / 9f * 8f;
 		for(int cnt=0;cnt<pages.Length;cnt++){
 			r = new Rect(x, dy, scale.x, scale.y);

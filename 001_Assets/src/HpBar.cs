@@ -5,6 +5,7 @@ public class HpBar : MonoBehaviour {
 	
 	MeshFilter thisMeshFilter;
 	Vector2[] uvSave;
+	Texture2D texBar;
 
 	public Texture2D empty;
 	public Texture2D full;
@@ -65,6 +66,9 @@ public class HpBar : MonoBehaviour {
 
 		t.Compress(true);
 		t.Apply();
+		if (texBar != null)
+			Destroy(texBar);
+		texBar = t;
 		renderer.material.mainTexture = t;
 	}
 }

@@ -1,11 +1,18 @@
-// Stand-in of the Unity engine (UnityEngine.dll): immediate-mode GUI. Nothing is drawn: every call of the frame is kept
-// for `show`, and a touch that began on a button or toggle and ends inside it clicks it once.
+// Stand-in of the Unity engine (UnityEngine.dll): immediate-mode GUI. OnGUI runs for a Layout event, then a Repaint event.
+// Nothing is drawn: every call of the Repaint is kept for `show`, and a touch that began on a button or toggle and ends
+// inside it clicks it once.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 	public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5 }
+	public enum EventType { Repaint = 7, Layout = 8 }
+
+	public class Event {
+		public static Event current = new Event();
+		public EventType type;
+	}
 
 	public class GUIStyleState {
 		public Texture2D background;
@@ -115,7 +122,7 @@ namespace UnityEngine {
 		static Call Record(string kind, Rect r, GUIStyle style, string text, Texture tex) {
 			var c = new Call { kind = kind, rect = Abs(r), style = style != null ? style.name : null, text = text,
 				texture = tex != null ? tex.name : kind == "texture" ? "null" : null, depth = depth };
-			calls.Add(c);
+			if (Event.current.type == EventType.Repaint) calls.Add(c);
 			return c;
 		}
 
@@ -126,7 +133,7 @@ namespace UnityEngine {
 		// the first control under the press takes the touch; its release inside it clicks it
 		static bool Clicked(Call c) {
 			control++;
-			if (!enabled) return false;
+			if (!enabled || Event.current.type != EventType.Repaint) return false;
 			if (Inside(c, press)) {
 				press = null;
 				hotScript = script;

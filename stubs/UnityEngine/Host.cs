@@ -181,11 +181,10 @@ namespace UnityEngine {
 		static void DestroyNow(Object o) {
 			if (o.destroyed) return;
 			var go = o as GameObject;
+			if (o is Transform) return;
 			if (go == null) {
-				var c = (Component)o;
-				if (c is Transform) return;
-				c.destroyed = true;
-				c.gameObject.components.Remove(c);
+				o.destroyed = true;
+				if (o is Component) ((Component)o).gameObject.components.Remove((Component)o);
 				return;
 			}
 			foreach (Transform t in go.transform) DestroyNow(t.gameObject);
@@ -355,11 +354,14 @@ namespace UnityEngine {
 				}
 			}
 			GUI.BeginFrame();
-			foreach (MonoBehaviour mb in Behaviours().Where(m => m.started && Has(m, "OnGUI")).OrderBy(m => m.guiDepth).ToArray()) {
-				if (mb.destroyed) continue;
-				GUI.BeginScript(mb);
-				Call(mb, "OnGUI", null);
-				mb.guiDepth = GUI.depth;
+			foreach (EventType type in new[] { EventType.Layout, EventType.Repaint }) {
+				Event.current.type = type;
+				foreach (MonoBehaviour mb in Behaviours().Where(m => m.started && Has(m, "OnGUI")).OrderBy(m => m.guiDepth).ToArray()) {
+					if (mb.destroyed) continue;
+					GUI.BeginScript(mb);
+					Call(mb, "OnGUI", null);
+					mb.guiDepth = GUI.depth;
+				}
 			}
 
 			foreach (Object o in toDestroy.ToArray()) DestroyNow(o);

@@ -267,9 +267,9 @@ public class Result : BgBase
 		}
 		if ( Global.mMultiplayResult == false )
 		{
-				x = scrWidth * 11f / 20f - s.x / 2;
 				s.x = btnRetry.normal.background.width * scrRatio;
 				s.y = btnRetry.normal.background.height * scrRatio;
+				x = scrWidth * 11f / 20f - s.x / 2;
 				rect = new Rect(x, y, s.x, s.y);
 				if (GUI.Button(rect, string.Empty, btnRetry) &&
 						uploadComplete && !dialogbox.getIsShow())

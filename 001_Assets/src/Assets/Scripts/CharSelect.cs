@@ -125,7 +125,7 @@ public class CharSelect : MonoBehaviour
 						}
 						else if (touch.phase == TouchPhase.Began && cuchar >= 0)
 						{
-							dicFingers.Add(touch.fingerId, cuchar);
+							dicFingers[touch.fingerId] = cuchar;
 						}
 					}
 		        }

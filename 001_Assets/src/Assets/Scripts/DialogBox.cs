@@ -83,6 +83,7 @@ public class DialogBox : BgBase
 		rescb = null;
 		showCloseButton = true;
 		showOKCancelButton = false;
+		showYesNoButton = false;
 		Debug.Log ("DialogBox:" + content);
 	}
 
@@ -90,6 +91,7 @@ public class DialogBox : BgBase
 	{
 		showCloseButton = true;
 		showOKCancelButton = false;
+		showYesNoButton = false;
 		rescb = null;
         setText(pretext_id);
 		isShow	= true;

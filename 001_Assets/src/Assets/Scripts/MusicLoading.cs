@@ -247,15 +247,22 @@ public class MusicLoading : BgBase
                 if (www.error == null) {
                     fDone = true;
                     wwwSav = null;
-                    phase++;
     				if (save) {
     					FileStream fs = File.Create(mPathHome + filename);
-        				fs.Write(www.bytes, 0, www.bytes.Length);
+    					try {
+        					fs.Write(www.bytes, 0, www.bytes.Length);
+    					} catch (IOException) {
+    						fs.Close();
+    						File.Delete(mPathHome + filename);
+    					}
         				fs.Close();
     				}
                 }
+                else
+                    yield break;
             } while (!fDone);
          }
+         phase++;
          
          if (save) {
         	www = new WWW("file://" + mPathHome + filename);

@@ -463,6 +463,9 @@ public class MusicSelect : BgBase {
 		case 3:
 			submax = Mathf.Max(0f, 60f * txtRatio * mAlbumMusics.Length - rectList.height);
 			break;
+		case 2:
+			submax = Mathf.Max(0f, GetListCellHeight() * mAlbums.Length - rectList.height);
+			break;
 		default:
 			submax = Mathf.Max(0f, GetListCellHeight() * mMusicList.Length - rectList.height);
 			break;
@@ -599,7 +602,7 @@ public class MusicSelect : BgBase {
 				mMode = iDifficult - 1;
 				ReceiveListFromFile();
 				
-				iTypeChk = UnityEngine.Random.Range(0, mMusicList.Length-1);
+				iTypeChk = UnityEngine.Random.Range(0, mMusicList.Length);
 				iSongId = mMusicList[iTypeChk].musicid;
 				
 				Debug.Log("Multiplay Select : " + iRand + "line , difficult=" + iDifficult + " , song id=" + iSongId);
@@ -1481,6 +1484,8 @@ public class MusicSelect : BgBase {
 							if (www.error == null) {
 								dicImage.Add(m.musicid, www.texture);
 								m.image = www.texture;
+							} else {
+								dicImage.Add(m.musicid, null);
 							}
 							break;
 						}
@@ -1537,6 +1542,8 @@ public class MusicSelect : BgBase {
 							if (www.error == null) {
 								dicAlbumImage.Add(a.albumid, www.texture);
 								a.image = www.texture;
+							} else {
+								dicAlbumImage.Add(a.albumid, null);
 							}
 							break;
 						}
@@ -1770,7 +1777,7 @@ public class MusicSelect : BgBase {
 					m.score_mode[3] = PlayerPrefs.GetInt("score" + key, 0);
 				}
 				
-				if (m.fee > 0 && (sscnt + scnt) > m.fee || blnCoinKeyOpen > 0) {
+				if (m.fee > 0 && (sscnt + scnt) >= m.fee || blnCoinKeyOpen > 0) {
 					m.cnt = 9999;
 				}
 
@@ -1778,6 +1785,13 @@ public class MusicSelect : BgBase {
 					m.cnt = 9999;
 				}
 
+				if (m.album == mCate && m.musicid != 999999999) {
+					list.Add(m);
+				}
+			}
+		}
+		else {
+			foreach (Music m in mMusics) {
 				if (m.album == mCate && m.musicid != 999999999) {
 					list.Add(m);
 				}

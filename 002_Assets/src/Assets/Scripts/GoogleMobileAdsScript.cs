@@ -46,6 +46,7 @@ public class GoogleMobileAdsScript : MonoBehaviour
         if (interstitial.IsLoaded())
         {
             interstitial.Show();
+            interstitial = null;
             RequestInterstitial();
         }
     }

@@ -359,7 +359,8 @@ public abstract class RunningBase : BgBase
             if (startCountDelay >= 0)
             {
                 float fLast = startCountDelay;
-                startCountDelay -= Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                    startCountDelay -= Time.deltaTime;
                 int idx = 3 - (int)startCountDelay;
                 if (idx < 0)
                     idx = 0;

@@ -330,6 +330,8 @@ public class Title : BgBase {
             }
 			
 			mDownloading = false;
+			if (page != pageToDownload)
+				StartCoroutine(GetNotice());
         }
     }
 

@@ -79,7 +79,7 @@ public class Running : RunningBase
 
 			// cia - particles kazdy track
 			Quaternion rotation = Quaternion.Euler(-90, 0, 0);
-			Vector3 particlePos = new Vector3(j, 0, zJudge);
+			Vector3 particlePos = new Vector3(j, 0, judgeBar.position.z);
 		    Vector3 scale = new Vector3(1f, 1f, 1f);
 			HitFxParticles[j] =  Instantiate(preHitFxPart, particlePos, Quaternion.identity) as Transform;
 			HitFxParticles[j].particleSystem.loop = false;

@@ -48,7 +48,8 @@ public class MeshBtn : MonoBehaviour
 			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 				if (dicFingers.ContainsKey(touch.fingerId)) {
 					dicFingers.Remove(touch.fingerId);	
-					HndlPress();
+					if (fOver)
+						HndlPress();
 					ShowTex();
 				}
 			}

@@ -91,7 +91,7 @@ public class Intro : MonoBehaviour {
 
 			size.x = pageIndis[0].width * scrRatio;
 			size.y = pageIndis[0].height * scrRatio;
-			x = (scrWidth - (size.x * 2f - 1f) * pages.Length) / 2f;
+			x = (scrWidth - (pages.Length * 2f - 1f) * size.x) / 2f;
 			y = (scrHeight) / 7f * 6f; 
 			for (int i = 0; i < pages.Length; i++) {
 				rect = new Rect(x, y, size.x, size.y);
