@@ -10,6 +10,3 @@ namespace JsonFx.Json {
 		}
 	}
 }
-
-namespace JsonFx.MiniJson {
-}

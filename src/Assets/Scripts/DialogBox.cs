@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using JsonFx.MiniJson;
 using JsonFx.Json;
 
 public class DialogBox : BgBase
