@@ -205,7 +205,7 @@ public class RunningRun : RunningBase
 		scoreMagScript.SetValue( scoreMag );
 		scoreMagScript2.SetValue( scoreMag );
 
-		hpBarScript.SetValue( (float)life / 100 );
+		hpBarScript.SetValue( life / 100 );
 	}
 
 	void Update()
@@ -598,7 +598,7 @@ public class RunningRun : RunningBase
 		if( life > 100 ){
 			life = 100;
 		}
-		hpBarScript.SetValue( (float)life / 100 );
+		hpBarScript.SetValue( life / 100 );
 
 		// +20*5 = 100
 		score += scoreAdd * scoreMag;
@@ -672,7 +672,7 @@ public class RunningRun : RunningBase
 			life = 0;
 			LoadFailure();
 		}
-		hpBarScript.SetValue( (float)life / 100 );
+		hpBarScript.SetValue( life / 100 );
 
 		judgeIdx = 0;
 		ComboDown();

@@ -61,7 +61,7 @@ public class Failure : BgBase
 			rect = new Rect(btnAdjX, btnAdjY, size.x, size.y);
 	        if (GUI.Button(rect, string.Empty, btns[0]) && dialogbox.getIsShow() == false)
 	        {
-				int realexec = (int) Random.Range(0, 10);
+				int realexec = Random.Range(0, 10);
 				if( realexec > 5 ){
 		            if (adsScript != null)
 		            {
@@ -89,7 +89,7 @@ public class Failure : BgBase
 	        {
 				if (adsScript != null)
 				{
-					int realexec = (int) Random.Range(0, 10);
+					int realexec = Random.Range(0, 10);
 					if( realexec > 3 ){
 						adsScript.ShowInterstitial();
 					}
@@ -120,7 +120,7 @@ public class Failure : BgBase
 			        Global.useHeart(char_id);
 					if (adsScript != null)
 					{
-						int realexec = (int) Random.Range(0, 10);
+						int realexec = Random.Range(0, 10);
 						if( realexec > 2 ){
 							adsScript.ShowInterstitial();
 						}

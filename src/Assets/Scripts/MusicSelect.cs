@@ -606,7 +606,7 @@ public class MusicSelect : BgBase {
 				iSongId = mMusicList[iTypeChk].musicid;
 				
 				Debug.Log("Multiplay Select : " + iRand + "line , difficult=" + iDifficult + " , song id=" + iSongId);
-				gp.sendInit((int)iRand, (int)iDifficult, (int)iSongId);
+				gp.sendInit(iRand, iDifficult, iSongId);
 				gprtmp_roomjoin(iRand, iDifficult, iSongId);
 			}
 			dialogbox.setText(203);

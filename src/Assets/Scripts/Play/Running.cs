@@ -66,8 +66,8 @@ public class Running : RunningBase
 		tickLength = 0.5f * Global.mSpeedRate;
 
 		Debug.Log(tickCount + " " + bpm);
-		tickLength /= (float)tickCount / 4;
-		tickLength /= (float)bpm / 120;
+		tickLength /= tickCount / 4;
+		tickLength /= bpm / 120;
 
 		Vector3 pos = new Vector3(0, 0, 14);
 		mTracks = new Transform[Global.mLane];
@@ -157,9 +157,9 @@ public class Running : RunningBase
 
 			this.vsVsName.text = this.rtplistener.getVsName();
 			this.rtplistener.resetAllCallbacks();
-			this.rtplistener.setGameScoreCallback(new gpRtpListener.gameScoreCallback(this.gprtmp_recvScore));
-			this.rtplistener.setGameResultCallback(new gpRtpListener.gameResultCallback(this.gprtmp_recvResult));
-			this.rtplistener.setRoomLeftCallback(new gpRtpListener.roomLeftCallback(this.gprtmp_leftRoom));
+			this.rtplistener.setGameScoreCallback(this.gprtmp_recvScore);
+			this.rtplistener.setGameResultCallback(this.gprtmp_recvResult);
+			this.rtplistener.setRoomLeftCallback(this.gprtmp_leftRoom);
 			this.VsScore = 0L;
 			this.SetVsScore(0L, 0L);
 		}
