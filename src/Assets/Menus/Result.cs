@@ -108,11 +108,11 @@ public class Result : BgBase
 		for (int i = 0; i < Global.hitCounts.Length; ++i)
 			total += Global.hitCounts[i];
 
-		int badParts = total - Global.hitCounts[0];
-		percentHit = total > 0 ? badParts * 100 / total : 0;
+		int hitTotal = total - Global.hitCounts[0];
+		percentHit = total > 0 ? hitTotal * 100 / total : 0;
 		percentHitString = percentHit + "%";
-		int goodRatio = badParts > 0 ? hits[1] * 100 / badParts : 0;
-		if (badParts > 0)
+		int goodRatio = hitTotal > 0 ? hits[1] * 100 / hitTotal : 0;
+		if (hitTotal > 0)
 		{
 			if(hits[0] == 0)
 			{

@@ -280,7 +280,7 @@ public class Running : RunningBase
 	{
 		int swipe = 0;
 		bool hasnote = false;
-		NoteGroup waz = mWas[track];
+		NoteGroup noteGroup = mWas[track];
 
 		switch (note) {
 		case '1':
@@ -297,7 +297,7 @@ public class Running : RunningBase
 			break;
 		case '5':
 		case '6':
-			if (waz == null) break;
+			if (noteGroup == null) break;
 			goto case '3';
 		case '3':
 			hasnote = true;
@@ -365,18 +365,18 @@ public class Running : RunningBase
 				n.sound = sNotes[noteIdx][11];
 			}
 			
-			if (waz == null) {
+			if (noteGroup == null) {
 				n.beginTouch = (note != '9');
 				
-				Transform wazp = Instantiate(preNoteGroup) as Transform;
-				wazp.parent = transform;
-				wazp.localPosition = Vector3.zero;
-				wazp.localScale = Vector3.one;
-				waz = wazp.GetComponent<NoteGroup>();
+				Transform groupTransform = Instantiate(preNoteGroup) as Transform;
+				groupTransform.parent = transform;
+				groupTransform.localPosition = Vector3.zero;
+				groupTransform.localScale = Vector3.one;
+				noteGroup = groupTransform.GetComponent<NoteGroup>();
 			}
-			n.noteGroup = waz;
+			n.noteGroup = noteGroup;
 			
-			waz.AddNote(n);
+			noteGroup.AddNote(n);
 			
 			if (n.noteGroup.active) {
 				mNoteList[track].Add(n);
@@ -392,7 +392,7 @@ public class Running : RunningBase
 			return;
 			
 		Lend:
-			mWasNew[track] = waz;
+			mWasNew[track] = noteGroup;
 			n.endTouch = false;
 			return;
 		}
@@ -482,12 +482,12 @@ public class Running : RunningBase
 						n1.count--;
 						if (n1.count <= 0) {
 							mNoteList[n1.track].Remove(n1);
-							NoteGroup waz = n1.noteGroup;
+							NoteGroup noteGroup = n1.noteGroup;
 							SpawnHitFx(n1.track, false);
 							SpawnHitFxParticle(n1.track, false);
 
 							PlayKeyEffect();
-							waz.RemoveNote(true);
+							noteGroup.RemoveNote(true);
 						}
 						else n1.DrawHitMulti();
 					}
@@ -495,23 +495,23 @@ public class Running : RunningBase
 				} else {
 					float abs = Mathf.Abs(tr.time - n1.timeNote);
 					if (abs < GetHitWindow(n1)) {
-						NoteGroup waz = n1.noteGroup;
-						tr.noteGroup = waz;
+						NoteGroup noteGroup = n1.noteGroup;
+						tr.noteGroup = noteGroup;
 						if (n1.swipeDirection != 0) continue;
 						
 						mNoteList[n1.track].Remove(n1);
 						HndlHit(abs, false, n1);
 						if (n1.type == '4' || n1.type == '3') {
-							waz.hitFx = SpawnHitFx(n1.track, true);
+							noteGroup.hitFx = SpawnHitFx(n1.track, true);
 							SpawnHitFxParticle(n1.track, false);
 							PlayKeyEffect();
-							waz.DrawAll();
+							noteGroup.DrawAll();
 						} else {
 							SpawnHitFx(n1.track, false);
 							SpawnHitFxParticle(n1.track, false);
 							PlayKeyEffect();
 						}
-						waz.RemoveNote(true);
+						noteGroup.RemoveNote(true);
 						continue;
 					}
 				}
@@ -528,12 +528,12 @@ public class Running : RunningBase
 							if (abs < GetHitWindow(n1)) {
 								mNoteList[n1.track].Remove(n1);
 								HndlHit(abs, false, n1);
-								NoteGroup waz = n1.noteGroup;
-								if (waz.hitFx != null) {
+								NoteGroup noteGroup = n1.noteGroup;
+								if (noteGroup.hitFx != null) {
 									p = new Vector3(track, 0, zJudge);
-									waz.hitFx.transform.position = p;
+									noteGroup.hitFx.transform.position = p;
 								}
-								waz.RemoveNote(true);
+								noteGroup.RemoveNote(true);
 								tr.trackJudge = track;
 								continue;
 							}
@@ -549,8 +549,8 @@ public class Running : RunningBase
 						mNoteList[n.track].Remove(n);
 						HndlHit(0, true, n);
 						SpawnHitFxParticle(n.track, false);
-						NoteGroup waz = n.noteGroup;
-						waz.RemoveNote(true);
+						NoteGroup noteGroup = n.noteGroup;
+						noteGroup.RemoveNote(true);
 						tr.trackJudge = track;
 					}
 				}
@@ -612,37 +612,37 @@ public class Running : RunningBase
 
 	void HndlHit(float abs, bool isAutoPerf, Note note)
 	{
-		float lm = 0;
-		int score0 = 0;
+		float lifeAdd = 0;
+		int scoreAdd = 0;
 		
 		if (isAutoPerf) {
 			judgeIdx = 2;
 			switch (note.type) {
 			case '8':
 			case '9':
-				lm = 1;
-				score0 = 50;
+				lifeAdd = 1;
+				scoreAdd = 50;
 				break;
 			default:
-				lm = 1;
-				score0 = 20;
+				lifeAdd = 1;
+				scoreAdd = 20;
 				break;
 			}
 		} else if (abs < GetPerfectWindow(note)) {
 			judgeIdx = 2;
-			lm = life_cool;
-			score0 = 100;
+			lifeAdd = life_cool;
+			scoreAdd = 100;
 		}
 		else {
 			judgeIdx = 1;
-			lm = life_good;
-			score0 = 60;
+			lifeAdd = life_good;
+			scoreAdd = 60;
 		}
 		
-		life += lm; if (life > 100) life = 100;
+		life += lifeAdd; if (life > 100) life = 100;
 		hpBarScript.SetValue(life/100);
 		
-		score += score0 * scoreMag;
+		score += scoreAdd * scoreMag;
 		scoreScript.SetValue(score);
 		SetVsScore(score, VsScore);
 		if (Global.mMultiplayMode)
