@@ -73,7 +73,7 @@ public class Help : BgBase {
 		scale.y = scrHeight;
 		r = new Rect((scrWidth - scale.x) / 2f, (scrHeight - scale.y) / 2f, scale.x, scale.y);
 		r.x += pageOffset;
-		if (Global.mLanguage == 0){
+		if (Global.mLanguage == (int)Global.ELangType.KR){
 			GUI.DrawTexture(r, pages_kr[p], ScaleMode.ScaleAndCrop);
 		}else{
 			GUI.DrawTexture(r, pages[p], ScaleMode.ScaleAndCrop);
@@ -82,7 +82,7 @@ public class Help : BgBase {
 			float rx = r.x;
 			p = page-1;
 			r.x -= scrWidth;
-			if (Global.mLanguage == 0){
+			if (Global.mLanguage == (int)Global.ELangType.KR){
 				GUI.DrawTexture(r, pages_kr[p], ScaleMode.ScaleAndCrop);
 			}else{
 				GUI.DrawTexture(r, pages[p], ScaleMode.ScaleAndCrop);
@@ -92,7 +92,7 @@ public class Help : BgBase {
 		if (page < pages.Length-1) {
 			p = page+1;
 			r.x += scrWidth;
-			if (Global.mLanguage == 0){
+			if (Global.mLanguage == (int)Global.ELangType.KR){
 				GUI.DrawTexture(r, pages_kr[p], ScaleMode.ScaleAndCrop);
 			}else{
 				GUI.DrawTexture(r, pages[p], ScaleMode.ScaleAndCrop);

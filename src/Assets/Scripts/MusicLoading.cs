@@ -100,11 +100,11 @@ public class MusicLoading : BgBase
 		}
 		
 		switch(Global.mLanguage) {
-		case 0:
+		case (int)Global.ELangType.KR:
 			tipMsg = tipMsgsKr[UnityEngine.Random.Range(0, tipMsgsKr.Length)];
 			break;
 		
-		case 1:
+		case (int)Global.ELangType.EN:
 		default:
 			tipMsg = tipMsgs[UnityEngine.Random.Range(0, tipMsgs.Length)];
 			break;

@@ -282,9 +282,9 @@ public class MusicSelect : BgBase {
 		}
 
 		if (Application.systemLanguage == SystemLanguage.Korean) {
-			Global.mLanguage = 0;
+			Global.mLanguage = (int)Global.ELangType.KR;
 		} else {
-			Global.mLanguage = 1;
+			Global.mLanguage = (int)Global.ELangType.EN;
 		}
 
 		if (Global.mSpeedRate == 1f) {
@@ -1295,7 +1295,7 @@ public class MusicSelect : BgBase {
 			s.alignment = TextAnchor.MiddleLeft;
 			s.fontSize = (int)(20f*scrRatio);
 			GUIContent szLockFree;
-			if (Global.mLanguage == 0) {
+			if (Global.mLanguage == (int)Global.ELangType.KR) {
 				szLockFree = new GUIContent("S 등급 " + musicSelected.fee + "개 이상 획득하거나,\n광고를 시청하거나\n" + musicSelected.price + " Beat를 이용해서 오픈하면, 플레이 가능합니다.\n \n[현재 S 등급 이상 : " + (sscnt + scnt) + " 개]");
 			} else {
 				szLockFree = new GUIContent("To get Album 2, Obtained at least " + musicSelected.fee + " (S Level or SS Level) or Watch Ads Video.\n \n[Now S Level Over Count: " + (sscnt + scnt) + " ]");                

@@ -115,7 +115,7 @@ public class ItemShopBox : BgBase
 				}
             }
 			string itemName, priceStr;
-			if (Global.mLanguage == 0) {
+			if (Global.mLanguage == (int)Global.ELangType.KR) {
 				switch (tmp) {
 				default:
 				case 0:
@@ -138,7 +138,7 @@ public class ItemShopBox : BgBase
 				}
 			}
 			if (tmp==0 && Global.mBuyItemTime || tmp==1 && Global.mBuyItemAllOpen || tmp==2 && Global.mBuyItemAlbum2) {
-				if (Global.mLanguage == 0) priceStr = "구매완료";
+				if (Global.mLanguage == (int)Global.ELangType.KR) priceStr = "구매완료";
 				else priceStr = "Purchsed";
 			}
 				
@@ -150,7 +150,7 @@ public class ItemShopBox : BgBase
 	        guiStyle.fontSize = (int)(14 * scrRatio);
 	        GUI.Label(new Rect(vPos.x + vBox.x*0.90f - vItem.x*0.937f, y2, vItem.x*0.64f, vItem.y), itemName, guiStyle);
 			
-			if (Global.mLanguage == 0) {
+			if (Global.mLanguage == (int)Global.ELangType.KR) {
 				guiStyle.fontSize = (int)(16 * scrRatio);
 			}
 			else {
