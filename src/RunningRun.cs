@@ -581,15 +581,15 @@ public class RunningRun : RunningBase
 		float lifeAdd = 0;
 		int scoreAdd = 0; // スコア加算してないじゃーん
 		if( isAutoPerf ){
-			judgeIdx = 2;
+			judgeIdx = (int)Judge.Cool;
 			lifeAdd = 1f;
 			scoreAdd = 20; // クールはちょっと低め
 		} else if( abs < GetPerfectWindow( note ) ){
-			judgeIdx = 2;
+			judgeIdx = (int)Judge.Cool;
 			lifeAdd = life_cool;
 			scoreAdd = 100;
 		} else {
-			judgeIdx = 1;
+			judgeIdx = (int)Judge.Good;
 			lifeAdd = life_good;
 			scoreAdd = 60;
 		}
@@ -663,7 +663,7 @@ public class RunningRun : RunningBase
 
 		if( Global.mMultiplayMode && Global.mMultiplayAuto ){
 			// ﾌﾟﾚｲに影響ないなら cool 扱い
-			Global.hitCounts[ 2 ] ++;
+			Global.hitCounts[ (int)Judge.Cool ] ++;
 			return;
 		}
 
@@ -674,11 +674,11 @@ public class RunningRun : RunningBase
 		}
 		hpBarScript.SetValue( life / 100 );
 
-		judgeIdx = 0;
+		judgeIdx = (int)Judge.Miss;
 		ComboDown();
 		Global.hitCounts[ judgeIdx ] ++;
 
-		judgeMsg.ShowMsg( 0 );
+		judgeMsg.ShowMsg( (int)Judge.Miss );
 
 		AnimSomething();
 
@@ -716,7 +716,7 @@ public class RunningRun : RunningBase
 			// リザルト発行後なのでリザルト送信はとりあえず表示のみ削除
             if(rtplistener.getIsInRoom())
             {
-			    rtplistener.sendResult( score , Global.hitCounts[ 2 ] , Global.hitCounts[ 1 ] , Global.hitCounts[ 0 ] );
+			    rtplistener.sendResult( score , Global.hitCounts[ (int)Judge.Cool ] , Global.hitCounts[ (int)Judge.Good ] , Global.hitCounts[ (int)Judge.Miss ] );
 				if (rtplistener.recvResult)
 				{
 					if (rtplistener.recvResultScore > score)

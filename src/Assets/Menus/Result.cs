@@ -108,15 +108,15 @@ public class Result : BgBase
 		for (int i = 0; i < Global.hitCounts.Length; ++i)
 			total += Global.hitCounts[i];
 
-		int hitTotal = total - Global.hitCounts[0];
+		int hitTotal = total - Global.hitCounts[(int)Judge.Miss];
 		percentHit = total > 0 ? hitTotal * 100 / total : 0;
 		percentHitString = percentHit + "%";
-		int goodRatio = hitTotal > 0 ? hits[1] * 100 / hitTotal : 0;
+		int goodRatio = hitTotal > 0 ? hits[(int)Judge.Good] * 100 / hitTotal : 0;
 		if (hitTotal > 0)
 		{
-			if(hits[0] == 0)
+			if(hits[(int)Judge.Miss] == 0)
 			{
-				if(hits[1] == 0)
+				if(hits[(int)Judge.Good] == 0)
 					rank = 0;
 				else	
 					rank = 1;

@@ -237,8 +237,8 @@ public abstract class RunningBase : BgBase
     {
         comboCount = 0;
         comboThis = 0;
-        comboMsg.SetValue(comboCount, 0);
-        comboMsg2.SetValue(comboCount, 0);
+        comboMsg.SetValue(comboCount, (int)Judge.Miss);
+        comboMsg2.SetValue(comboCount, (int)Judge.Miss);
 
         if (Global.isFever)
         {

@@ -616,7 +616,7 @@ public class Running : RunningBase
 		int scoreAdd = 0;
 		
 		if (isAutoPerf) {
-			judgeIdx = 2;
+			judgeIdx = (int)Judge.Cool;
 			switch (note.type) {
 			case '8':
 			case '9':
@@ -629,12 +629,12 @@ public class Running : RunningBase
 				break;
 			}
 		} else if (abs < GetPerfectWindow(note)) {
-			judgeIdx = 2;
+			judgeIdx = (int)Judge.Cool;
 			lifeAdd = life_cool;
 			scoreAdd = 100;
 		}
 		else {
-			judgeIdx = 1;
+			judgeIdx = (int)Judge.Good;
 			lifeAdd = life_good;
 			scoreAdd = 60;
 		}
@@ -660,7 +660,7 @@ public class Running : RunningBase
 	{
 		if (Global.mMultiplayMode && Global.mMultiplayAuto)
 		{
-			Global.hitCounts[2]++;
+			Global.hitCounts[(int)Judge.Cool]++;
 		}
 		else
 		{
@@ -671,12 +671,12 @@ public class Running : RunningBase
 			}
 			hpBarScript.SetValue(life / 100);
 
-			judgeIdx = 0;
+			judgeIdx = (int)Judge.Miss;
 			ComboDown();
 
 			Global.hitCounts[judgeIdx]++;
 
-			judgeMsg.ShowMsg(0);
+			judgeMsg.ShowMsg((int)Judge.Miss);
 			judgeLineFail.DrawHit();
 			
 			if (Global.mVibrate) Handheld.Vibrate();
@@ -722,7 +722,7 @@ public class Running : RunningBase
 		{
 			if (this.rtplistener.getIsInRoom())
 			{
-				this.rtplistener.sendResult(score, Global.hitCounts[2], Global.hitCounts[1], Global.hitCounts[0]);
+				this.rtplistener.sendResult(score, Global.hitCounts[(int)Judge.Cool], Global.hitCounts[(int)Judge.Good], Global.hitCounts[(int)Judge.Miss]);
 
 				if (this.rtplistener.recvResult)
 				{
